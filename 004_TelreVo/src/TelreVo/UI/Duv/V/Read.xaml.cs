@@ -1,0 +1,23 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Runtime.CompilerServices;
+using TelreVo.Datum.Atum;
+using TelreVo.InputOutput;
+using TelreVo.Datum.Abstract;
+
+namespace TelreVo.UI.Duv.V
+{
+    /// <summary>
+    /// Interaction logic for Read.xaml
+    /// </summary>
+    public partial class Read : UserControl
+    {
+        /// <summary>
+        /// Holds the load progress bar pbLoad1; no other behavior is defined here.
+        /// </summary>
+        public Read()
+        {
+            InitializeComponent();
+        }
+    }
+}

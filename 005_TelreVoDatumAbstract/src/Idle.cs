@@ -1,0 +1,3 @@
+namespace TelreVo.Datum.Abstract
+{
+}
