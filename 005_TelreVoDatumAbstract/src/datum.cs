@@ -505,7 +505,7 @@ namespace TelreVo.Datum.Abstract
     /// <summary>
     /// universal binding logic.
     /// </summary>
-    protected static void r2bind_kk(katum u, katum l, bool r2)
+    protected static void r2bind_kk(katum u, katum l, bool r2 = false)
     {
       //perform R2 cleaning on irrelevant metadata/relations
 
@@ -531,7 +531,7 @@ namespace TelreVo.Datum.Abstract
       l.ADEL(u);
     }
 
-    protected static void r2bind_kd(katum u, datum l, bool r2)
+    protected static void r2bind_kd(katum u, datum l, bool r2 = false)
     {
       //perform R2 cleaning on irrelevant metadata/relations
 
@@ -551,7 +551,7 @@ namespace TelreVo.Datum.Abstract
       l.ADEL(u);
     }
 
-    protected static void r2bind_dk(datum u, katum l, bool r2)
+    protected static void r2bind_dk(datum u, katum l, bool r2 = false)
     {
       //perform R2 cleaning on irrelevant metadata/relations
       if (r2)
@@ -567,7 +567,7 @@ namespace TelreVo.Datum.Abstract
       l.CDEL(u);
     }
 
-    protected static void r2bind_dd(datum u, datum l, bool r2)
+    protected static void r2bind_dd(datum u, datum l, bool r2 = false)
     {
       //perform R2 cleaning on irrelevant metadata/relations
 

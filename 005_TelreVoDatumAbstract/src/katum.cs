@@ -1,5 +1,3 @@
-using TelreVo.Datum.Utility;
-using Mefit;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -189,8 +187,8 @@ namespace TelreVo.Datum.Abstract
         protected virtual katum<T> NewKatum<T>(T o)
         {
             // The new katum is counted, then added to this node's instances, in that order.
-            katum<T> k = katum._atum.newkatum<T>(this, o);
-            katum.katumCount++;
+            katum<T> k = _atum.newkatum<T>(this, o);
+            katumCount++;
             IADD(k);
             return k;
         }

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Runtime.CompilerServices;
 using TelreVo.Datum.Atum;
-using TelreVo.InputOutput;
 using TelreVo.Datum.Abstract;
 
 namespace TelreVo.UI.Duv.V

@@ -1,5 +1,4 @@
 using TelreVo.Datum.Abstract;
-using TelreVo.InputOutput;
 using TelreVo.UI.Duv.M;
 using TelreVo.UI.Duv.V;
 using System.ComponentModel;
