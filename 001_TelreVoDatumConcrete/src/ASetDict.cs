@@ -17,7 +17,7 @@ namespace TelreVo.Datum.Concrete
         public katum a0
         {
             get { return _a0; }
-            set { _a0 = value; }
+            set { Remove(_a0); Add(value); _a0 = value; }
         }
         [NonSerialized]
         private Dictionary<katum, katum> _Dict;

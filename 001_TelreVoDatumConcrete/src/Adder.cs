@@ -140,14 +140,14 @@ namespace TelreVo.Datum.Concrete
         {
             // ReSharper disable once PossibleNullReferenceException
             ((IASet) n.A)?.Compact();
-            ((IInstList) n.I)?.Compact();
+            (n.I as IInstList)?.Compact();
         }
 
         internal static void Expand(node<datum, katum> n)
         {
             // ReSharper disable once PossibleNullReferenceException
             ((IASet) n.A)?.Expand();
-            ((IInstList) n.I)?.Expand();
+            (n.I as IInstList)?.Expand();
         }
 
         internal static void a_a0_changed(node<datum, katum> n, katum a, katum old_a0)

@@ -26,7 +26,7 @@ namespace TelreVo.Datum.Concrete
 		public override bool	swapI(int index1, int index2)				{ return false;		}
 
 		public override NodeACVI NodeCAdd(datum item)						{ return new _NodeAC(	).Copy(this).NodeCAdd(item);	}
-		public override NodeACVI NodeVAdd(datum item)						{ return new _NodeACV(	).Copy(this).NodeVAdd(item);	}
+		public override NodeACVI NodeVAdd(datum item)						{ return new _NodeACVI(	).Copy(this).NodeVAdd(item);	}
 		public override NodeACVI NodeIAdd(katum item)						{ return new _NodeAI(	).Copy(this).NodeIAdd(item);	}
 		public override katum IOwner
 		{ 
@@ -228,9 +228,9 @@ namespace TelreVo.Datum.Concrete
 
 		#region field members
 		/// <summary>
-		/// Indexes straight into the list, so an out-of-range index throws.
+		/// Returns null while no list exists; once it exists an out-of-range index throws.
 		/// </summary>
-		public override katum atI(int index)						{ return _I[index];	}
+		public override katum atI(int index)						{ return _I == null ? null : _I[index];	}
 		public override katum a0									{ get { return _A ==  null ? null			: _A.a0	;	}	}
 		public override IEnumerable<datum> Vd						{ get { return _Vd				   ;	}	}
 		public override IEnumerable<katum> I						{ get { return _I				   ;	}	}

@@ -35,12 +35,20 @@ namespace TelreVo.Datum.AbstractExt
         {
             int i = 0;
             Dictionary<katum, int> dict = new Dictionary<katum, int> {{root, i++}};
-            foreach (katum n in root.Ix)
+            foreach (katum n in Ordered(root))
             {
                 dict.Add(n, i++);
             }
             List<katumCompact> list = dict.Keys.Select((k) => new katumCompact(k == root ? null : k.A.Select(a => dict[a]).ToList(), k.O)).ToList();
             return list;
+        }
+
+        /// <summary>
+        /// The katums under root, each after its a0, so that a load can create them in this order.
+        /// </summary>
+        internal static IEnumerable<katum> Ordered(katum root)
+        {
+            return root.Ix.OrderBy(k => { int depth = 0; for (var a = k.a0; a != null; a = a.a0) depth++; return depth; });
         }
 
         private static katum Decompact(List<katumCompact> list, IAtum atum)

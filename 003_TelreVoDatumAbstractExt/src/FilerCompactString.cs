@@ -35,7 +35,7 @@ namespace TelreVo.Datum.AbstractExt
         {
             int i = 0;
             Dictionary<katum, int> dict = new Dictionary<katum, int> {{root, i++}};
-            foreach (katum n in root.Ix)
+            foreach (katum n in FilerCompact.Ordered(root))
             {
                 dict.Add(n, i++);
             }

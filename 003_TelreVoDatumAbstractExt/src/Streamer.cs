@@ -46,7 +46,7 @@ namespace TelreVo.Datum.AbstractExt
         {
             int i = 0;
             Dictionary<katum, int> dict = new Dictionary<katum, int> {{root, i++}};
-            var arr = root.Ix.ToArray();
+            var arr = FilerCompact.Ordered(root).ToArray();
             foreach (katum n in arr)
             {
                 dict.Add(n, i++);
@@ -110,7 +110,10 @@ namespace TelreVo.Datum.AbstractExt
                     writer.Write("time not implemented yet");
                 }
                 else
-                writer.Write("streaming of type not implemented");
+                {
+                    writer.Write((Int16)TypeCode.String);
+                    writer.Write("streaming of type not implemented");
+                }
             }
             else
             {

@@ -71,9 +71,9 @@ namespace TelreVo.Datum.Abstract
                     conditionToAct = n => n.O != null,
                     action = add_action
                 };
-                // This replaces the conditionToAct set just above with an AND of "O is null" and
-                // condition, so when condition is null a2 would be called as null.
-                s.conditionToAct = AndPredicate(s.conditionToPropagate, condition);
+                // ANDs the conditionToAct set just above with condition, so when condition is null
+                // a2 would be called as null.
+                s.conditionToAct = AndPredicate(s.conditionToAct, condition);
                 ParallelPropagate(node, s);
             }
 

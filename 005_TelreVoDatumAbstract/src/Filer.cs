@@ -310,6 +310,7 @@ namespace TelreVo.Datum.Abstract
                     binaryFormatter.Serialize(writer.BaseStream, ((katum)d).O); 
                     return;
                 }
+                writer.Write((short)TypeCode.String);
                 writer.Write("streaming of type not implemented");
                 return;
             }
@@ -499,7 +500,7 @@ namespace TelreVo.Datum.Abstract
                     result = datum.newkatum<uint>(a0, reader.ReadUInt32());
                     break;
                 case TypeCode.UInt64:
-                    result = datum.newkatum<long>(a0, reader.ReadInt64());
+                    result = datum.newkatum<ulong>(a0, reader.ReadUInt64());
                     break;
                 default:
                     result = datum.newkatum<string>(a0, "Unstreamable object type!!!");
@@ -627,7 +628,7 @@ namespace TelreVo.Datum.Abstract
             foreach (datum item in ReadSet(reader, baseId))
             {
                 parent.VADD(item);
-                item.CADD(parent);
+                if (!parent.Iskatum) item.CADD(parent);
             }
         }
 

@@ -64,8 +64,8 @@ namespace TelreVo.Datum.Abstract
         }
 
         /// <summary>
-        /// Only Boolean, Char and the numeric type codes are treated as convertible; DBNull also
-        /// falls through to true.
+        /// Only Boolean and the numeric type codes are treated as convertible; DBNull also falls
+        /// through to true.
         /// </summary>
         public static bool IsConvertible(object o)
         {
@@ -75,6 +75,7 @@ namespace TelreVo.Datum.Abstract
                 case TypeCode.Object: return false;
                 case TypeCode.DateTime: return false;
                 case TypeCode.String: return false;
+                case TypeCode.Char: return false;
             }
             return true;
         }

@@ -194,10 +194,9 @@ namespace TelreVo.Datum.Abstract
       if (new_a0.a0 != a0)
         return false;
 
-      // The old a0 link is taken down on both sides before the new one is set up, so no stale
+      // The old a0 drops this from its values and A0SET overwrites it in slot 0, so no stale
       // visible entry remains.
       a0.VDEL(this);
-      ADEL(a0);
 
       A0SET(new_a0);
       new_a0.VADD(this);
@@ -310,7 +309,7 @@ namespace TelreVo.Datum.Abstract
       get
       {
         return A
-            .Concat(A0.SelectMany(a => a.A));
+            .Concat(A0.SelectMany(a => a.A ?? Enumerable.Empty<katum>()));
       }
     }
 
@@ -346,7 +345,7 @@ namespace TelreVo.Datum.Abstract
       get
       {
         return I
-            .Where(i => i.a0 == this);
+            .Where(i => ReferenceEquals(i.a0, this));
       }
     }
 
@@ -357,7 +356,7 @@ namespace TelreVo.Datum.Abstract
     {
       get
       {
-        return I.Where(i => i.a0 != this);
+        return I.Where(i => !ReferenceEquals(i.a0, this));
       }
     }
 

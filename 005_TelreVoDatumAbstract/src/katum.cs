@@ -19,18 +19,18 @@ namespace TelreVo.Datum.Abstract
         public abstract TypeCode OTypeCode { get; }
         // as methods
         public bool asBool { get => (bool)(@as(TypeCode.Boolean) ?? false); }      // = Convert.ToBoolean(O);
-        public sbyte asSbyte { get => (sbyte)(@as(TypeCode.SByte) ?? 0); }       // = Convert.ToSByte(O);
-        public byte asByte { get => (byte)(@as(TypeCode.Byte) ?? 0); }        // = Convert.ToByte(O);
-        public char asChar { get => (char)(@as(TypeCode.Char) ?? 0); }       // = Convert.ToChar(O);
-        public short asShort { get => (short)(@as(TypeCode.Int16) ?? 0); }      // = Convert.ToInt16(O);
-        public ushort asUshort { get => (ushort)(@as(TypeCode.UInt16) ?? 0); }     // = Convert.ToUInt16(O);
+        public sbyte asSbyte { get => (sbyte)(@as(TypeCode.SByte) ?? (sbyte)0); }       // = Convert.ToSByte(O);
+        public byte asByte { get => (byte)(@as(TypeCode.Byte) ?? (byte)0); }        // = Convert.ToByte(O);
+        public char asChar { get => (char)(@as(TypeCode.Char) ?? '\0'); }       // = Convert.ToChar(O);
+        public short asShort { get => (short)(@as(TypeCode.Int16) ?? (short)0); }      // = Convert.ToInt16(O);
+        public ushort asUshort { get => (ushort)(@as(TypeCode.UInt16) ?? (ushort)0); }     // = Convert.ToUInt16(O);
         public int asInt { get => (int)(@as(TypeCode.Int32) ?? 0); }        // = Convert.ToInt32(O);
-        public uint asUint { get => (uint)(@as(TypeCode.UInt32) ?? 0); }       // = Convert.ToUInt32(O);
-        public long asLong { get => (long)(@as(TypeCode.Int64) ?? 0); }       // = Convert.ToInt64(O);
-        public ulong asUlong { get => (ulong)(@as(TypeCode.UInt64) ?? 0); }      // = Convert.ToUInt64(O);
-        public float asFloat { get => (float)(@as(TypeCode.Single) ?? 0); }      // = Convert.ToSingle(O);
-        public double asDouble { get => (double)(@as(TypeCode.Double) ?? 0); }     // = Convert.ToDouble(O);
-        public decimal asDecimal { get => (decimal)(@as(TypeCode.Decimal) ?? 0); }    // = Convert.ToDecimal(O);
+        public uint asUint { get => (uint)(@as(TypeCode.UInt32) ?? 0u); }       // = Convert.ToUInt32(O);
+        public long asLong { get => (long)(@as(TypeCode.Int64) ?? 0L); }       // = Convert.ToInt64(O);
+        public ulong asUlong { get => (ulong)(@as(TypeCode.UInt64) ?? 0UL); }      // = Convert.ToUInt64(O);
+        public float asFloat { get => (float)(@as(TypeCode.Single) ?? 0f); }      // = Convert.ToSingle(O);
+        public double asDouble { get => (double)(@as(TypeCode.Double) ?? 0d); }     // = Convert.ToDouble(O);
+        public decimal asDecimal { get => (decimal)(@as(TypeCode.Decimal) ?? 0m); }    // = Convert.ToDecimal(O);
         public DateTime asDateTime { get => (DateTime)(@as(TypeCode.DateTime) ?? DateTime.MinValue); }   // = Convert.ToDateTime(O);
         public string asString { get => (string)(@as(TypeCode.String) ?? ""); }     // = Convert.ToString(O);
         public function asFunction
@@ -254,8 +254,8 @@ namespace TelreVo.Datum.Abstract
             if (obj == null)
                 return null;
             // A node whose instances are time snapshots does not accept plain values, so it
-            // returns null.
-            if (countI > 0 && this[0].O is time)
+            // returns null for any value that is not a time.
+            if (countI > 0 && this[0].O is time && !(obj is time))
                 return null;
             katum k = find(obj);
             // Get-or-create: isnew is true only when a new katum was made and announced.
@@ -693,7 +693,7 @@ namespace TelreVo.Datum.Abstract
         //conversiones y análisis adyacentes (triángulo): A0, I0, V0
 
         //analytics methods "as"
-        public katum at(int index) { return atI(index >= 0 ? index : countI + index); }
+        public katum at(int index) { return index < countI ? atI(index >= 0 ? index : countI + index) : null; }
         public abstract katum atI(int index);
 
         //find by katum methods
@@ -765,12 +765,12 @@ namespace TelreVo.Datum.Abstract
             return _sof_instancesDict(item, itemInheritance).OrderByDescending(e => e.Value);
         }
 
-        IEnumerable<katum> _ofs_ItemInheritance(datum item)  // recibe los attributos que se definieron sobre el item, o sus casts ascendentes, que superen al actual (inheritance from item, return "aval" in it)
+        IEnumerable<katum> _ofs_ItemInheritance(datum item, datum originalItem = null)  // recibe los attributos que se definieron sobre el item, o sus casts ascendentes, que superen al actual (inheritance from item, return "aval" in it)
         {
             if (item?.a0 == null)
                 yield break;
             foreach (var av in item.A.Where(a => a.Isa(this)))  // was o.a0 == this but includes casts as o-instance...
-                yield return Eval(av, item, null);
+                yield return Eval(av, item, originalItem);
         }
 
 
@@ -847,7 +847,7 @@ namespace TelreVo.Datum.Abstract
             // Inheritance_VD
             foreach (var ai in item.A0)
             {
-                foreach (var a1 in _ofs_ItemInheritance(ai)) { found = true; yield return a1; }
+                foreach (var a1 in _ofs_ItemInheritance(ai, item)) { found = true; yield return a1; }
                 if (found) yield break;
             }
             if (!fromInstances) yield break;

@@ -262,8 +262,8 @@ namespace TelreVo.Datum.Abstract
 
         /// <summary>
         /// Starts from the attribute with the fewest instances to keep the filtering small, then
-        /// keeps the instances carrying every other attribute. Aggregate throws on an empty dA, and
-        /// duplicates collapse in the set.
+        /// keeps the instances carrying every other attribute. Aggregate throws on an empty dA,
+        /// duplicates collapse in the set, and a null I of the shortest reads as empty.
         /// </summary>
         protected static IEnumerable<TK> IFromA(IEnumerable<TK> dA)
         {
@@ -272,7 +272,7 @@ namespace TelreVo.Datum.Abstract
             a.countI < curr.countI ? a : curr
             );
             A1.Remove(shortest);
-            return shortest.I.Where(i => A1.IsSubsetOf(i.A));
+            return (shortest.I ?? Enumerable.Empty<TK>()).Where(i => A1.IsSubsetOf(i.A));
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using TelreVo.UI.Duv.VM;
 
 namespace Duv
 {
@@ -11,7 +12,10 @@ namespace Duv
     {
         public MainWindow()
         {
+            // The views read their options from the settings when they are made.
+            Settings.Load();
             InitializeComponent();
+            Closed += (sender, e) => Settings.Save();
         }
 
         private string _fileName;
@@ -29,6 +33,9 @@ namespace Duv
             {
                 _fileName = @"C:\Samples\Samples\Apps\NorthwindExamples\northwind.datum.std";
             }
+            var readVM = (ReadVM)ReadView.DataContext;
+            readVM.FileName = _fileName;
+            readVM.ReadFile(null);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using TelreVo.UI.Duv.VM;
 
 namespace TelreVo.UI.Duv.V
 {
@@ -13,6 +14,7 @@ namespace TelreVo.UI.Duv.V
         public Graph()
         {
             InitializeComponent();
+            DataContext = new GraphVM();
         }
     }
 }

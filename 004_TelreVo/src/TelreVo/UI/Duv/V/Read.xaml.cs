@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using System.Runtime.CompilerServices;
 using TelreVo.Datum.Atum;
 using TelreVo.Datum.Abstract;
+using TelreVo.UI.Duv.VM;
 
 namespace TelreVo.UI.Duv.V
 {
@@ -12,11 +13,12 @@ namespace TelreVo.UI.Duv.V
     public partial class Read : UserControl
     {
         /// <summary>
-        /// Holds the load progress bar pbLoad1; no other behavior is defined here.
+        /// Holds the load progress bar pbLoad1; its ReadVM does the reading.
         /// </summary>
         public Read()
         {
             InitializeComponent();
+            DataContext = new ReadVM();
         }
     }
 }

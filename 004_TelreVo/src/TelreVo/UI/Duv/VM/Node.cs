@@ -87,11 +87,10 @@ namespace TelreVo.UI.Duv.VM
         {
             get
             {
-                // Visible when confidence display is off or the datum is not a katum; collapsed
-                // only when both hold.
+                // Collapsed when confidence display is off or the datum is not a katum.
                 if (!ShowConfidence || !_d.Iskatum)
-                    return "Visible";
-                return "Collapsed";
+                    return "Collapsed";
+                return "Visible";
             }
         }
         public string MoreButtonVisibility
@@ -189,9 +188,10 @@ namespace TelreVo.UI.Duv.VM
                 return null;
             var res = new List<Node>();
             // The root and its direct children always show at most 50 entries; deeper levels show
-            // the top N or all, ordered by descending instance count.
+            // the top N or all, ordered by descending instance count. More shows them all.
             int take = (_parent == null || _parent._parent == null ? 50 : (ShowTopChildren ? NumberTopChildren : num));
-            foreach (datum e in children.OrderByDescending(v => v.countI).Take(take))
+            MoreChildren = num > take;
+            foreach (datum e in children.OrderByDescending(v => v.countI).Take(_expanded ? num : take))
                 res.Add(new Node(e, parent: this));
             return res;
         }
@@ -279,7 +279,8 @@ namespace TelreVo.UI.Duv.VM
             get { return _ClassifyClickCommand; }
         }
         /// <summary>
-        /// Katum values that are not strings get their a0 value as a prefix; other datums list
+        /// Katum values that are not strings get their a0 value as a prefix when ShowColumnNames is
+        /// on; other datums list
         /// their attributes, skipping "_row" attributes unless asked and those shared with parent.
         /// </summary>
         public string Text(datum d, datum parent = null, bool includeRowD = false)
@@ -288,7 +289,7 @@ namespace TelreVo.UI.Duv.VM
             if (d is katum)
             {
                 katum e = d as katum;
-                res = ((e.O.GetType() == typeof(string) ? "" : (e.a0.O.ToString() + " | "))) + e.O.ToString();
+                res = ((e.O.GetType() == typeof(string) || !ShowColumnNames ? "" : (e.a0.O.ToString() + " | "))) + e.O.ToString();
             }
             else
             {

@@ -124,6 +124,7 @@ namespace TelreVo.UI.Duv.VM
 		public ReadVM()
 		{
 			LoadFileCommand = new RelayCommand((x) => LoadDlg(x));
+			DoitCommand = new RelayCommand(ReadFile);
 			Busy = false;
 
 			_ProgressTimer = new DispatcherTimer();
@@ -206,9 +207,6 @@ namespace TelreVo.UI.Duv.VM
 		{
 			// The button text doubles as state: "Cancel" means a load is running.
 			var isCancel = DoitButtonText == "Cancel";
-
-			if (!isCancel)
-				return;
 
 			StartTime = DateTime.Now;
 			EndTime = DateTime.MinValue;
