@@ -19,7 +19,7 @@ namespace TelreVo.Example
             var color = thing | "color";
             var red = color | "red";
             var apple = (fruit | "apple").@is(red);
-            var cherry = (fruit | "cherry").@is(red);
+            (fruit | "cherry").@is(red);
             var plum = (fruit | "plum").@is(color | "blue");
             var sweet = fruit.getDatum(red);
 
