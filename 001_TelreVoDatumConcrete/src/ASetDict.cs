@@ -118,15 +118,14 @@ namespace TelreVo.Datum.Concrete
         }
 
         /// <summary>
-        /// Called after a member's a0 changes, so its index entry is moved from the old key to the
-        /// new one. Dictionary.Add throws if another member is already indexed under the new a0.
+        /// Called after a member's a0 changes, so the index is rebuilt: the old a0 stays indexed
+        /// while another member has it, and the new a0 is indexed unless a member already is.
         /// </summary>
         public void a_a0_changed(katum a, katum old_a0)
         {
             if (_Dict == null)
                 return;
-            _Dict.Remove(old_a0);
-            _Dict.Add(a.a0, a);
+            Expand();
         }
     }
 }

@@ -118,12 +118,14 @@ namespace TelreVo.Datum.Concrete
         /// </summary>
         public bool Move(int from, int to) { return Swap(from, to); }
         /// <summary>
-        /// Any pair of in-range indices swaps the two slots, so Swap(0,0) also exchanges them.
+        /// Two different in-range indices swap the two slots; the same index twice changes nothing.
         /// </summary>
         public bool Swap(int index1, int index2)
         {
             if (index1 < 0 || index2 < 0 || index1 > 1 || index2 > 1)
                 return false;
+            if (index1 == index2)
+                return true;
             katum swapBuf = _i0;
             _i0 = _i1;
             _i1 = swapBuf;

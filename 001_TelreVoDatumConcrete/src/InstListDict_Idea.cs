@@ -25,7 +25,7 @@ namespace TelreVo.Datum.Concrete
             {
                 // Assumes the unindexed items are exactly the newest ones at the end of the list.
                 // Items that were removed, moved or swapped break this assumption.
-                for (int ithing = Count - 1; ithing > Count - _Dict.Count; ithing--)
+                for (int ithing = _Dict.Count; ithing < Count; ithing++)
                     _Dict.Add(this[ithing].O, this[ithing]);
             }
             if (!_Dict.ContainsKey(o))

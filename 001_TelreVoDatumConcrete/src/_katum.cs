@@ -41,15 +41,14 @@ namespace TelreVo.Datum.Concrete
 
 		public override int countA														{ get { return _i.countA;													} }
 		/// <summary>
-		/// Counting enumerates Cd, so a node with no parent links gets a null from Cd and fails
-		/// here.
+		/// Counting enumerates Cd; a node with no parent links gets a null from Cd and counts 0.
 		/// </summary>
-		public override int countCd														{ get { return Cd.Count();													} }
+		public override int countCd														{ get { return Cd == null ? 0 : Cd.Count();									} }
 		public override int countVd														{ get { return _i.countVd;													} }
 		public override int countI														{ get { return _i.countI;													} }
 
 		public override bool hasA(katum item)											{ return _i.hasA(item);														}
-		public override bool hasCd(datum item)											{ return Cd.Contains(item);													}
+		public override bool hasCd(datum item)											{ return Cd != null && Cd.Contains(item);									}
 		public override bool hasVd(datum item)											{ return _i.hasVd(item);													}
 		public override bool hasI(katum item)											{ return _i.hasI(item);														}
 

@@ -27,7 +27,7 @@ namespace TelreVo.Datum.AbstractExt
 
             using (Stream stream = File.OpenRead(fileName))
             {
-                return Decompact((List<katumCompact>) new BinaryFormatter().Deserialize(stream), atum);
+                return Decompact((List<katumCompact>) new BinaryFormatter { Binder = new Filer.ModelBinder() }.Deserialize(stream), atum);
             }
         }
 

@@ -27,7 +27,7 @@ namespace TelreVo.Datum.AbstractExt
 
             using (Stream stream = File.OpenRead(fileName))
             {
-                return Decompact((List<katumCompactString>) new BinaryFormatter().Deserialize(stream), atum);
+                return Decompact((List<katumCompactString>) new BinaryFormatter { Binder = new Filer.ModelBinder() }.Deserialize(stream), atum);
             }
         }
 

@@ -71,15 +71,14 @@ namespace TelreVo.Datum.Abstract
                     conditionToAct = n => n.O != null,
                     action = add_action
                 };
-                // ANDs the conditionToAct set just above with condition, so when condition is null
-                // a2 would be called as null.
+                // ANDs the conditionToAct set just above with condition; a null condition leaves it
+                // as it is.
                 s.conditionToAct = AndPredicate(s.conditionToAct, condition);
                 ParallelPropagate(node, s);
             }
 
             /// <summary>
-            /// A null first predicate returns the second unchanged; a null second predicate is not
-            /// handled.
+            /// A null predicate returns the other one unchanged.
             /// </summary>
             private static Predicate<_abstract_node> AndPredicate(
                 Predicate<_abstract_node> a1,
@@ -88,6 +87,8 @@ namespace TelreVo.Datum.Abstract
             {
                 if (a1 == null)
                     return a2;
+                else if (a2 == null)
+                    return a1;
                 else
                     return n => a1(n) && a2(n);
             }

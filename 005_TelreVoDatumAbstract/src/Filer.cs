@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Reflection;
@@ -26,6 +27,28 @@ namespace TelreVo.Datum.Abstract
             IFunction         = 103,
             time              = 104,
             ISerializable     = 105,
+        }
+
+        /// <summary>
+        /// Binds only the types of the core library and of the TelreVo.Datum assemblies, so a file
+        /// cannot make the formatter build any other type.
+        /// </summary>
+        public class ModelBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, true);
+                if (!IsModelType(type))
+                    throw new SerializationException("Type not allowed in a datum file: " + type);
+                return type;
+            }
+
+            private static bool IsModelType(Type type)
+            {
+                if (type.HasElementType) return IsModelType(type.GetElementType());
+                return (type.Assembly == typeof(object).Assembly || type.Assembly.GetName().Name.StartsWith("TelreVo.Datum."))
+                    && type.GetGenericArguments().All(IsModelType);
+            }
         }
 
         internal Filer()
@@ -165,7 +188,7 @@ namespace TelreVo.Datum.Abstract
 
             if (formatter == null)
             {
-                formatter = new BinaryFormatter();
+                formatter = new BinaryFormatter { Binder = new ModelBinder() };
             }
             katum<string> newroot = null;
             using (Stream stream = File.OpenRead(fileName))
@@ -213,7 +236,7 @@ namespace TelreVo.Datum.Abstract
 
         private void LoadPass(BinaryReader reader, int baseId, bool first, string newRootName = "")
         {
-            BinaryFormatter binaryFormatter = new BinaryFormatter();
+            BinaryFormatter binaryFormatter = new BinaryFormatter { Binder = new ModelBinder() };
             _countAll = reader.ReadInt32();
             int progressThreshold = (_countAll / 100);
             int percent = 0;

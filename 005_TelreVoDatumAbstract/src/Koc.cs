@@ -38,11 +38,18 @@ namespace TelreVo.Datum.Abstract
             if (sorty == 0)
                 return -2;
             // The lower-ranked side is converted up; for example Int16 3 against Int64 7 converts
-            // 3 to Int64 and returns a negative result. ChangeType can throw when the value does
-            // not fit.
-            if (sortx > sorty)
-                return ((IComparable)x).CompareTo(Convert.ChangeType(y, xType));
-            return ((IComparable)Convert.ChangeType(x, yType))?.CompareTo(y) ?? -2;
+            // 3 to Int64 and returns a negative result. A value that does not fit, such as -1
+            // against an unsigned type or a Double beyond Decimal's range, is compared as Double.
+            try
+            {
+                if (sortx > sorty)
+                    return ((IComparable)x).CompareTo(Convert.ChangeType(y, xType));
+                return ((IComparable)Convert.ChangeType(x, yType))?.CompareTo(y) ?? -2;
+            }
+            catch (OverflowException)
+            {
+                return Convert.ToDouble(x).CompareTo(Convert.ToDouble(y));
+            }
         }
 
         /// <summary>

@@ -39,9 +39,18 @@ namespace TelreVo.Datum.Abstract
             // and 0.1 can count as equal although their exact bits differ.
             if (sortx >= 10 && sorty >= 10)
                 return Math.Abs(Convert.ToDouble(x) - Convert.ToDouble(y)) < katum.epsilon;
-            else if (sortx <= sorty)
-                return y.Equals(Convert.ChangeType(x, yType));
-            return x.Equals(Convert.ChangeType(y, xType));
+            // A value that does not fit the other type, such as Int16 -1 against UInt16, equals
+            // none of its values.
+            try
+            {
+                if (sortx <= sorty)
+                    return y.Equals(Convert.ChangeType(x, yType));
+                return x.Equals(Convert.ChangeType(y, xType));
+            }
+            catch (OverflowException)
+            {
+                return false;
+            }
         }
 
         public bool Equals(object x, object y)
@@ -64,8 +73,7 @@ namespace TelreVo.Datum.Abstract
         }
 
         /// <summary>
-        /// Only Boolean and the numeric type codes are treated as convertible; DBNull also falls
-        /// through to true.
+        /// Only Boolean and the numeric type codes are treated as convertible.
         /// </summary>
         public static bool IsConvertible(object o)
         {
@@ -76,6 +84,7 @@ namespace TelreVo.Datum.Abstract
                 case TypeCode.DateTime: return false;
                 case TypeCode.String: return false;
                 case TypeCode.Char: return false;
+                case TypeCode.DBNull: return false;
             }
             return true;
         }

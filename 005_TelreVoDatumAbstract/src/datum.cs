@@ -189,8 +189,8 @@ namespace TelreVo.Datum.Abstract
 
     public virtual bool seta0(katum new_a0)
     {
-      // Only a sibling of the current a0 (same parent) is accepted; anything else returns false
-      // and leaves the links unchanged.
+      // Only a child of the current a0 (a sibling of this datum) is accepted; anything else
+      // returns false and leaves the links unchanged.
       if (new_a0.a0 != a0)
         return false;
 

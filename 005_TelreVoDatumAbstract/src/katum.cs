@@ -601,7 +601,7 @@ namespace TelreVo.Datum.Abstract
         public static bool operator ==(katum k1, katum k2) { return (object)k1 == (object)k2; }
         public static bool operator !=(katum k1, katum k2) { return (object)k1 != (object)k2; }
         public static bool operator <(katum k1, katum k2) { return k1 != null && k1.Is(k2); }
-        public static bool operator >(katum k1, katum k2) { return k1 != null && k2.Is(k1); }
+        public static bool operator >(katum k1, katum k2) { return k1 != null && k2 != null && k2.Is(k1); }
         // equals & compare
         public static bool operator ==(katum k, object o) { return k != null && k.Equals<object>(o); }
         public static bool operator ==(katum k, bool o) { return k != null && k.Equals(o); }

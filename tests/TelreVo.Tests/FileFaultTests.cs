@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Threading;
 using TelreVo.Datum.Abstract;
 using TelreVo.Datum.AbstractExt;
@@ -14,6 +15,8 @@ namespace TelreVo.Tests
     public class FileFaultTests : universe
     {
         class opaque { }
+        [Serializable]
+        class foreign { }
 
         const string placeholder = "streaming of type not implemented";
 
@@ -49,6 +52,25 @@ namespace TelreVo.Tests
             Streamer.Save(datum.thing, f);
             var loaded = Streamer.Load(datum.setup(new atum(), "host"), "", f);
             Assert.NotNull(loaded & placeholder);
+        }
+
+        [Fact]
+        public void Files_build_only_core_and_model_types()
+        {
+            string f = TempFile(), g = TempFile(), h = TempFile();
+            var id = Guid.NewGuid();
+            thing.get(id);
+            katum.save(f);
+            Assert.True(katum.load(f, new atum()));
+            Assert.NotNull(datum.thing & id);
+
+            datum.thing.get(new foreign());
+            katum.save(f);
+            katum.serialize(g);
+            FilerCompact.Save(datum.thing, h);
+            Assert.Throws<SerializationException>(() => katum.load(f, new atum()));
+            Assert.Throws<SerializationException>(() => katum.deserialize(g, new atum()));
+            Assert.Throws<SerializationException>(() => FilerCompact.Load(new atum(), h));
         }
 
         [Fact]

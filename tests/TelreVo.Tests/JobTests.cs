@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -225,12 +226,15 @@ namespace TelreVo.Tests
             Assert.True(Koec.EqualsStatic(5, 5L));
             Assert.True(Koec.EqualsStatic((byte)5, 5.0));
             Assert.Equal(new Koec().GetHashCode(5), new Koec().GetHashCode(5L));
+            Assert.Equal(DBNull.Value.GetHashCode(), new Koec().GetHashCode(DBNull.Value));
             Assert.False(Koec.EqualsStatic("5", 5));
+            Assert.False(Koec.EqualsStatic((short)-1, ushort.MaxValue));
 
             var n = thing | "n";
             Assert.True((n | 3) < 7L);
             Assert.True((n | 3.5) > (short)2);
             Assert.True((n | 3) == 3.0);
+            Assert.True((n | (short)-1) < 5u);
             Assert.Equal(-2, (n | "a").CompareObjectTo(new object()));
         }
     }

@@ -57,6 +57,13 @@ namespace TelreVo.Tests
             foreach (var k in held)
                 Assert.True(k.hasA(plum) && !k.hasA(fruit) && k.a0 == plum);
 
+            // An attribute's a0 can change while the set holding it is indexed by a0.
+            katum g0 = thing | "g0", g1 = thing | "g1", w = g0 | "w";
+            held[1].@is(w);
+            Assert.Same(g1 | "v", held[1].findA(g1));
+            w.seta0(g1);
+            Assert.Same(g0 | "v", held[1].findA(g0));
+
             // Removing the owner moves its children up, through seta0.
             katum owner = plum;
             katum.remove(ref owner);
@@ -83,6 +90,8 @@ namespace TelreVo.Tests
         {
             Assert.Equal(new katum[] { fruit, red, thing }, apple.A0x);
             Assert.Equal(new katum[] { thing, color, null }, apple.Px);
+            Assert.Equal(0, thing.countCd);
+            Assert.False(thing.hasCd(fruit.getDatum(red)));
         }
 
         [Fact]
@@ -133,6 +142,9 @@ namespace TelreVo.Tests
             var seen = new List<_abstract_node>();
             Fabric.ForEach.Instance(root, n => (string)n.O != "skipped", seen.Add);
             Assert.Equal(new _abstract_node[] { leaf }, seen);
+            seen.Clear();
+            Fabric.ForEach.Instance(root, null, seen.Add);
+            Assert.Equal(new _abstract_node[] { leaf, inner.kids[1] }, seen);
         }
     }
 }
