@@ -218,6 +218,7 @@ namespace TelreVo.UI.Duv.VM
             node._expanded = !node._expanded;
             node.Changed(nameof(Children));
             node.Changed(nameof(MoreButtonColor));
+            node.Changed(nameof(MoreButtonText));
         }
         static void ShowGrid(datum e)
         {
@@ -323,14 +324,16 @@ namespace TelreVo.UI.Duv.VM
             HashSet<katum> Instances = null;
             if (d.Iskatum)
             {
-                // For a katum, instances sharing its own a0 are excluded; First below throws if
-                // none remain.
+                // For a katum, instances sharing its own a0 are excluded; when none remain there is
+                // nothing to regroup.
                 Instances = new HashSet<katum>(((katum)d).I.Where((katum a) => { return ((datum)a).a0 != d.a0; }));
             }
             else
             {
                 Instances = new HashSet<katum>(d.I);
             }
+            if (Instances.Count == 0)
+                return;
             katum firstDatum = Instances.First();
             katum g = ((katum)firstDatum).a0;
             List<katum> OtherProperties = new List<katum>();

@@ -168,7 +168,14 @@ namespace TelreVo.UI.Duv.VM
 			// Clears any earlier cancel before a new load.
 			_CancelRequested = false;
 
-			DataSource.Load(FileName, progressOnePercent);
+			try
+			{
+				DataSource.Load(FileName, progressOnePercent);
+			}
+			catch (Exception e)
+			{
+				System.Windows.MessageBox.Show(e.Message, "Read");
+			}
 			WorkCompleted();
 		}
 
@@ -241,8 +248,8 @@ namespace TelreVo.UI.Duv.VM
 
 			string filename = dlg.FileName;
 
-			// Not awaited; the user's choice is passed as the file name here, not saved into
-			// FileName.
+			// Not awaited, so Load shows its own errors; the user's choice is passed as the file
+			// name here, not saved into FileName.
 			Load(filename, progressOnePercent);
 		}
 
@@ -250,8 +257,16 @@ namespace TelreVo.UI.Duv.VM
 		{
 			Busy = true;
 
-			// The load runs off the UI thread; Busy is reset on the UI context once it ends.
-			await Task.Run(() => DataSource.Load(fileName, progressOnePercent));
+			// The load runs off the UI thread; Busy is reset on the UI context once it ends, and a
+			// failure is shown there.
+			try
+			{
+				await Task.Run(() => DataSource.Load(fileName, progressOnePercent));
+			}
+			catch (Exception e)
+			{
+				System.Windows.MessageBox.Show(e.Message, "Load");
+			}
 
 			Busy = false;
 		}
