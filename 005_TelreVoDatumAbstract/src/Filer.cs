@@ -38,16 +38,16 @@ namespace TelreVo.Datum.Abstract
             public override Type BindToType(string assemblyName, string typeName)
             {
                 Type type = Type.GetType(typeName + ", " + assemblyName, true);
-                if (!IsModelType(type))
+                if (!IsAllowed(type))
                     throw new SerializationException("Type not allowed in a datum file: " + type);
                 return type;
             }
 
-            private static bool IsModelType(Type type)
+            private static bool IsAllowed(Type type)
             {
-                if (type.HasElementType) return IsModelType(type.GetElementType());
+                if (type.HasElementType) return IsAllowed(type.GetElementType());
                 return (type.Assembly == typeof(object).Assembly || type.Assembly.GetName().Name.StartsWith("TelreVo.Datum."))
-                    && type.GetGenericArguments().All(IsModelType);
+                    && type.GetGenericArguments().All(IsAllowed);
             }
         }
 
