@@ -1,3 +1,0 @@
-namespace TelreVo.Datum.Abstract
-{
-}
