@@ -290,47 +290,47 @@ namespace TelreVo.Datum.Abstract
         // non-katum objects (Object.GetType()) 
         private static void WriteKatumObject(katum d, BinaryWriter writer, BinaryFormatter binaryFormatter)
         {
-            TypeCode o = ((katum)d).OTypeCode;
+            TypeCode o = d.OTypeCode;
 
             if (o == TypeCode.Object)
             {
-                if (((katum) d).O is function)
+                if (d.O is function)
                 {
                     writer.Write((short)XType.function);
                     string an, cn, mn;
-                    ExtractFunction(((katum)d).asFunction, out an, out cn, out mn);
+                    ExtractFunction(d.asFunction, out an, out cn, out mn);
                     writer.Write(an);
                     writer.Write(cn);
                     writer.Write(mn);
                     return;
                 }
-                if (((katum)d).O is IFunction)
+                if (d.O is IFunction)
                 {
                     writer.Write((short)XType.IFunction);
                     string an, cn;
-                    ExtractIFunction(((katum)d).asFunction, out an, out cn);
+                    ExtractIFunction(d.asFunction, out an, out cn);
                     writer.Write(an);
                     writer.Write(cn);
                     return;
                 }
-                if (((katum)d).O is time)
+                if (d.O is time)
                 {
                     writer.Write((short)XType.time);
-                    writer.Write(((katum)d).asDateTime.ToBinary());    
+                    writer.Write(d.asDateTime.ToBinary());    
                     return;
                 }
-                if (((katum)d).O.GetType() == typeof(byte[]))
+                if (d.O.GetType() == typeof(byte[]))
                 {
                     writer.Write((short)XType.ByteArray);
-                    var length = ((byte[])((katum)d).O).Length;
+                    var length = ((byte[])d.O).Length;
                     writer.Write(length);
-                    writer.Write((byte[])((katum)d).O, 0, length);
+                    writer.Write((byte[])d.O, 0, length);
                     return;
                 }
-                if (((katum)d).O.GetType().IsSerializable)
+                if (d.O.GetType().IsSerializable)
                 {
                     writer.Write((short)XType.ISerializable);
-                    binaryFormatter.Serialize(writer.BaseStream, ((katum)d).O); 
+                    binaryFormatter.Serialize(writer.BaseStream, d.O); 
                     return;
                 }
                 writer.Write((short)TypeCode.String);
@@ -338,7 +338,7 @@ namespace TelreVo.Datum.Abstract
                 return;
             }
         
-            WriteBasicKatumObject((katum)d, writer);
+            WriteBasicKatumObject(d, writer);
         }
 
         // katum data that is basic data type (TypeCode)

@@ -197,7 +197,7 @@ namespace TelreVo.Datum.Abstract
         {
             datum d = _atum.newdatum(this);
             datum.datumCount++;
-            var a = new List<katum>(Attributes); ;
+            var a = new List<katum>(Attributes);
             // The owning katum is always the first attribute of a datum. The caller's array is not
             // modified.
             if (!Attributes.Contains(this)) a.Insert(0, this);
@@ -721,12 +721,11 @@ namespace TelreVo.Datum.Abstract
             // The expected attribute count includes the owner, which NewDatum always adds. For
             // example, two attributes without this give 3.
             var length = attributes.Length + (attributes.Contains(this) ? 0 : 1);
-            var lengthCopy = length; // for compiler
             // c matches an exact attribute set. d stops the scan beyond datums that already hold
             // more attributes than needed.
             Predicate<datum> c = vx => vx.countA == length && attributes.All(vx.hasA);
-            Predicate<datum> d = vx => vx.countA > lengthCopy;
-            return this.scan<datum>(new ScanConditions<datum>(BasicSetType.Vd, true, c, true, d)).FirstOrDefault(); ;
+            Predicate<datum> d = vx => vx.countA > length;
+            return this.scan<datum>(new ScanConditions<datum>(BasicSetType.Vd, true, c, true, d)).FirstOrDefault();
         }
         // tambien se accede como indexador
 
@@ -779,8 +778,7 @@ namespace TelreVo.Datum.Abstract
         {
             // A direct attribute of this property is tried first. Then, only with itemInheritance,
             // any attribute whose type descends from it.
-            katum aval = null;
-            aval = item.findA(this); // item.get where aval in item
+            katum aval = item.findA(this); // item.get where aval in item
             if (aval != null)
                 return Eval(aval, item, originalItem);
             if (!itemInheritance)
@@ -792,8 +790,7 @@ namespace TelreVo.Datum.Abstract
         }
         private katum _of_A_Inheritance(datum item, katum asa, bool itemInheritance, bool all)
         {
-            katum aval = null;
-            aval = _of_NoInheritance(item, null, itemInheritance);
+            katum aval = _of_NoInheritance(item, null, itemInheritance);
             if (aval != null) return aval;
             // With no asa, the item's owner chain is searched (or Ax when all is set). With asa,
             // asa itself is searched first and then its ancestors. The first hit wins, and it is

@@ -77,7 +77,7 @@ namespace TelreVo.Datum.Abstract
         where T : TD
         {
             foreach (T d in scan<T>(sc))
-                action((T)d);
+                action(d);
         }
 
 

@@ -55,7 +55,7 @@ namespace TelreVo.Datum.AbstractExt
         {
             Console.WriteLine("Decompact: starting Phase I ");
             List<katum> lista = new List<katum>();
-            lista.Add((katum) datum.setup(atum, list[0].O.ToString()));
+            lista.Add(datum.setup(atum, list[0].O.ToString()));
             foreach (var kcompact in list.Skip(1))
             {
                 lista.Add(lista[kcompact.Aid[0]] | kcompact.O);

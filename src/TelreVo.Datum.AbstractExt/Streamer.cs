@@ -188,7 +188,7 @@ namespace TelreVo.Datum.AbstractExt
             if (newName != "") name = newName;
 
             katum[] array = new katum[len];            
-            array[0] = ((katum)root).get(name);
+            array[0] = root.get(name);
 
             //read objects and xtypes
             for (int i = 1; i < len; i++)
@@ -322,7 +322,7 @@ namespace TelreVo.Datum.AbstractExt
         {
             Console.WriteLine("Decompact: starting Phase I ");
             List<katum> lista = new List<katum>();
-            lista.Add((katum) datum.setup(atum, list[0].O.ToString()));
+            lista.Add(datum.setup(atum, list[0].O.ToString()));
             foreach (var kcompact in list.Skip(1))
             {
                 lista.Add(lista[kcompact.Aid[0]] | kcompact.O);

@@ -85,8 +85,8 @@ namespace TelreVo.Datum.Concrete
 																						  protected set { _Ot = value; 		   									} }
 		public override object O														{ get { return _Ot;															} }
 		public override TypeCode OTypeCode												{ get { return Convert.GetTypeCode(_Ot);									} }
-		public override katum findI(object o)											{ return _i.findI(o) as katum;												}
-		public override katum atI(int index)											{ return _i.atI(index) as katum;											}
+		public override katum findI(object o)											{ return _i.findI(o);														}
+		public override katum atI(int index)											{ return _i.atI(index);														}
 
 		/// <summary>
 		/// Compacting and expanding act on _i only and never change which layout is in use.
