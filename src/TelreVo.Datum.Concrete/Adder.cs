@@ -200,14 +200,14 @@ namespace TelreVo.Datum.Concrete
                 return;
             }
             // The owner is carried into each rebuilt fixed holder.
-            var z = I.owner;
+            var owner = I.owner;
             switch (I.Count)
             {
                 case 1:
-                    I = new Inst2List(z, I[0], item);
+                    I = new Inst2List(owner, I[0], item);
                     return;
                 case 2:
-                    I = new Inst3List(z, I[0], I[1], item);
+                    I = new Inst3List(owner, I[0], I[1], item);
                     return;
                 case 3:
                     // Breaks instead of returning so that the new InstList still receives the item

@@ -25,7 +25,7 @@ namespace TelreVo.Datum.Concrete
         {
             // The first lookup builds the owned-instance index with a full pass.
             if (_Dict == null)
-                Expand0();
+                ExpandDict();
             if (!_Dict.ContainsKey(o))
                 return null;
             return _Dict[o];
@@ -39,7 +39,7 @@ namespace TelreVo.Datum.Concrete
             if (item.a0 == owner)
                 return Find(item.O) != null;
             if (_nonNativeSet == null)
-                Expand1();
+                ExpandNonNativeSet();
             return _nonNativeSet.Contains(item);
         }
         public new void Add(katum item)
@@ -79,10 +79,10 @@ namespace TelreVo.Datum.Concrete
         }
         public new void Expand()
         {
-            Expand0();
-            Expand1();
+            ExpandDict();
+            ExpandNonNativeSet();
         }
-        public void Expand0()
+        public void ExpandDict()
         {
             // The key comparer is Koec, the same equality Find uses in the other lists. Duplicate
             // O values among owned items make this throw.
@@ -93,7 +93,7 @@ namespace TelreVo.Datum.Concrete
                     _Dict.Add(item.O, item);
             }
         }
-        public void Expand1()
+        public void ExpandNonNativeSet()
         {
             _nonNativeSet = new HashSet<katum>();
             foreach (var item in this)
