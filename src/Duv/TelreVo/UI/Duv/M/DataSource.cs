@@ -15,7 +15,7 @@ namespace TelreVo.UI.Duv.M
 		public static void Load(string fileName, Action<int> progressOnePercent)
 		{
 			// TheDatum changes only when load reports success; on failure the earlier graph stays.
-			if (katum.load(fileName, new atum(), true, (Action<int, int>)null, progressOnePercent))
+			if (katum.load(fileName, new atum(), true, null, progressOnePercent))
 				TheDatum = datum.thing;
 		}
 

@@ -24,13 +24,13 @@ namespace TelreVo.UI.Duv.VM
 
 			// The attribute table is built only when the concept's a0 itself has an a0, that is,
 			// when it sits at least two levels below the top.
-			if (_d.a0 != (katum)null && ((datum)_d.a0).a0 != (katum)null)
+			if (_d.a0 != null && _d.a0.a0 != null)
 			{
 				Attributes = new DataTable();
 				var rowProperties = Attributes.NewRow();
 				foreach (var attr in _d.A)
 				{
-					var col = LimitedString(((datum)attr).a0 as datum);
+					var col = LimitedString(attr.a0);
 					AddColumn(Attributes, col);
 					AddField(rowProperties, col, LimitedString(attr));
 				}
@@ -49,7 +49,7 @@ namespace TelreVo.UI.Duv.VM
 				{
 					// An instance's a0 goes in the first column and holds the instance itself; any
 					// other attribute goes in the column named after that attribute's a0.
-					var col = att == instance.a0 ? LimitedString(att as datum) : LimitedString((att as datum).a0 as datum);
+					var col = att == instance.a0 ? LimitedString(att) : LimitedString(att.a0);
 					// Columns come only from the first instance, so names that other instances add
 					// are dropped.
 					if (!Instances.Columns.Contains(col))
@@ -60,9 +60,9 @@ namespace TelreVo.UI.Duv.VM
 					// Repeated attributes under one column are joined as "a, b" rather than
 					// overwritten.
 					if (System.DBNull.Value.Equals(row[col]))
-						row[col] = LimitedString(value as datum);
+						row[col] = LimitedString(value);
 					else
-						row[col] += string.Format(", {0}", LimitedString(value as datum));
+						row[col] += string.Format(", {0}", LimitedString(value));
 				}
 				Instances.Rows.Add(row);
 			}
@@ -71,11 +71,11 @@ namespace TelreVo.UI.Duv.VM
 		void AddInstanceColumns()
 		{
 			var instance = _d.I.First();
-			AddColumn(Instances, LimitedString(instance.a0 as datum));
+			AddColumn(Instances, LimitedString(instance.a0));
 
 			// Skip(1) takes the first attribute to be the a0 column added just above.
 			foreach (var attribute in instance.A.Skip(1))
-				AddColumn(Instances, LimitedString((attribute as datum).a0 as datum));
+				AddColumn(Instances, LimitedString(attribute.a0));
 		}
 
 		public DataTable Attributes { get; private set; }
@@ -88,7 +88,7 @@ namespace TelreVo.UI.Duv.VM
 				var path = new StringBuilder();
 				// Walks up the a0 chain and stops before the top node, which is never listed,
 				// giving "root-child | ... | self | ".
-				for (katum k = _d is katum ? (katum)_d : (_d as datum).a0; (k as datum).a0 != (katum)null; k = (k as datum).a0)
+				for (katum k = _d is katum ? (katum)_d : _d.a0; k.a0 != null; k = k.a0)
 					path.Insert(0, k.O + " | ");
 
 				return path.ToString();
@@ -99,7 +99,7 @@ namespace TelreVo.UI.Duv.VM
 
 		string LimitedString(datum d)
 		{
-			var limited = (d.Iskatum ? ((katum)(object)d).O : d).ToString().Trim();
+			var limited = (d.Iskatum ? ((katum)d).O : d).ToString().Trim();
 
 			// Text of 100 characters or more is cut to 93 plus " <MORE>", 100 characters in all.
 			return limited.Length < 100 ? limited : limited.Substring(0, 93) + " <MORE>";
@@ -115,6 +115,6 @@ namespace TelreVo.UI.Duv.VM
 
 		void AddColumn(DataTable table, string col) { if (!table.Columns.Contains(col)) table.Columns.Add(col); }
 
-		static string A0Name(katum a) { return (a as datum).a0.O.ToString(); }
+		static string A0Name(katum a) { return a.a0.O.ToString(); }
 	}
 }

@@ -33,8 +33,8 @@ namespace TelreVo.UI.Duv.VM
         /// -1 marks support as not yet computed.
         /// </summary>
         int _Support = -1;
-        TelreVo.Datum.Abstract.datum _d;
-        TelreVo.UI.Duv.VM.Node _parent;
+        datum _d;
+        Node _parent;
         bool _expanded;
         bool _Classify;
         bool _MoreChildren;
@@ -159,7 +159,7 @@ namespace TelreVo.UI.Duv.VM
         }
         async Task<List<Node>> GetChildrenAsync()
         {
-            return await Task<List<Node>>.Run(() =>
+            return await Task.Run(() =>
             {
                 return GetChildren();
             });
@@ -326,7 +326,7 @@ namespace TelreVo.UI.Duv.VM
             {
                 // For a katum, instances sharing its own a0 are excluded; when none remain there is
                 // nothing to regroup.
-                Instances = new HashSet<katum>(((katum)d).I.Where((katum a) => { return ((datum)a).a0 != d.a0; }));
+                Instances = new HashSet<katum>(d.I.Where(a => a.a0 != d.a0));
             }
             else
             {
@@ -335,7 +335,7 @@ namespace TelreVo.UI.Duv.VM
             if (Instances.Count == 0)
                 return;
             katum firstDatum = Instances.First();
-            katum g = ((katum)firstDatum).a0;
+            katum g = firstDatum.a0;
             List<katum> OtherProperties = new List<katum>();
             katum[] newAttributes = new katum[(d.Iskatum ? 1 : d.countA) + 1];
             if (d.Iskatum)
@@ -354,7 +354,7 @@ namespace TelreVo.UI.Duv.VM
             // candidates for grouping.
             foreach (katum a in firstDatum.A)
             {
-                if (a == ((katum)firstDatum).a0)
+                if (a == firstDatum.a0)
                 {
                     continue;
                 }
@@ -362,7 +362,7 @@ namespace TelreVo.UI.Duv.VM
                 bool found = false;
                 foreach (katum na in newAttributes)
                 {
-                    if (na != null && ((katum)na).a0 == ((katum)a).a0)
+                    if (na != null && na.a0 == a.a0)
                     {
                         found = true;
                         break;
@@ -370,7 +370,7 @@ namespace TelreVo.UI.Duv.VM
                 }
                 if (!found)
                 {
-                    OtherProperties.Add(((katum)a).a0);
+                    OtherProperties.Add(a.a0);
                 }
             }
 
