@@ -52,9 +52,9 @@ namespace TelreVo.Tests
     }
 
     /// <summary>
-    /// One test a job.
+    /// One test for each use of the parts.
     /// </summary>
-    public class JobTests : universe
+    public class UsageTests : universe
     {
         [Fact]
         public void Universe_is_built_and_queried()
