@@ -39,8 +39,7 @@ namespace TelreVo.Datum.AbstractExt
             {
                 dict.Add(n, i++);
             }
-            List<katumCompact> list = dict.Keys.Select((k) => new katumCompact(k == root ? null : k.A.Select(a => dict[a]).ToList(), k.O)).ToList();
-            return list;
+            return dict.Keys.Select((k) => new katumCompact(k == root ? null : k.A.Select(a => dict[a]).ToList(), k.O)).ToList();
         }
 
         /// <summary>

@@ -39,8 +39,7 @@ namespace TelreVo.Datum.AbstractExt
             {
                 dict.Add(n, i++);
             }
-            List<katumCompactString> list = dict.Keys.Select((k) => new katumCompactString(k == root ? null : k.A.Select(a => dict[a]).ToList(), k.O.ToString())).ToList();
-            return list;
+            return dict.Keys.Select((k) => new katumCompactString(k == root ? null : k.A.Select(a => dict[a]).ToList(), k.O.ToString())).ToList();
         }
 
         private static katum Decompact(List<katumCompactString> list, IAtum atum)

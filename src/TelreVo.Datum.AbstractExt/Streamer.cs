@@ -313,9 +313,8 @@ namespace TelreVo.Datum.AbstractExt
             {
                 dict.Add(n, i++);
             }
-            List<katumCompactString> list = dict.Keys.Select((k) => new katumCompactString(
+            return dict.Keys.Select((k) => new katumCompactString(
                                             k == root ? null : k.A.Select(a => dict[a]).ToList(), k.O.ToString())).ToList();
-            return list;
         }
 
         private static katum Decompact(List<katumCompactString> list, IAtum atum)
